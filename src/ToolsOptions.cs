@@ -71,7 +71,7 @@ namespace Mivifen.Isp
 
         [Attributes.LocalizedDisplayName("ToolsOptions_DisplayName_IspMPIdotNETLibraryPath")]
         [Attributes.LocalizedCategory("ToolsOptions_Category_Paths")]
-        [Editor(typeof(MpiNetISPBrowser), typeof(UITypeEditor)), DefaultValue("C:\\Program Files (x86)\\ISP")]
+        [Editor(typeof(MpiNetISPBrowser), typeof(UITypeEditor)), DefaultValue("")]
         [Attributes.LocalizedDescription("ToolsOptions_Description_IspMPIdotNETLibraryPath")]
         public string MPIdotNET_ISP_Path
         {

@@ -33,10 +33,10 @@ namespace Mivifen.Isp.Tests
         public void NewPageStartsAtTheGridsResetValues()
         {
             var options = new ToolsOptions();
-            foreach (var property in TypeDescriptor.GetProperties(options).Cast<PropertyDescriptor>().Where(p => p.IsBrowsable && p.PropertyType != typeof(string)))
+            foreach (var property in TypeDescriptor.GetProperties(options).Cast<PropertyDescriptor>().Where(p => p.IsBrowsable))
             {
                 var defaultValue = (DefaultValueAttribute)property.Attributes[typeof(DefaultValueAttribute)];
-                Assert.Equal(defaultValue.Value, property.GetValue(options));
+                Assert.Equal(defaultValue.Value, property.GetValue(options) ?? "");
             }
         }
 
